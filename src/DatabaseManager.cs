@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Firebase.Database;
+using Firebase.Extensions;
 using Firebase.Unity.Editor;
 using Firebase;
 using UnityEngine.UI;
@@ -120,9 +121,13 @@ public class DatabaseManager : MonoBehaviour {
 	public void GetPlayers(){
 		// Reads every player node and scans for the one whose fbId matches. The continuation may
 		// run off the main thread, so the results go into statics that coroutines poll through
-		// isSearched.
+		// isSearched, or isNotSearched when the read fails.
+		isNotSearched = false;
 		Router.Player ().GetValueAsync ().ContinueWith (task => {
-			if (task.IsCompleted) {
+			if (task.IsFaulted) {
+				Debug.Log (task.Exception);
+				isNotSearched = true;
+			} else if (task.IsCompleted) {
 				DataSnapshot snapshot = task.Result;	//returns DataSnapshot
 				// An empty database still ends the search, and DatabaseId keeps its previous
 				// value.
@@ -143,17 +148,20 @@ public class DatabaseManager : MonoBehaviour {
 						isSearched = true;
 						break;
 					}
-					// Set on every child, so the search also ends when no node matches.
-					isSearched = true;
 				}
+				// Set after the scan, so the search also ends when no node matches.
+				isSearched = true;
 			}
 		});
 	}
 
 	public void GetFriends(string friendId, string friendName, Texture friendPic){
 		SortFriendList friend = new SortFriendList();
-		Router.Player ().GetValueAsync ().ContinueWith (task => {
-			if (task.IsCompleted) {
+		Router.Player ().GetValueAsync ().ContinueWithOnMainThread (task => {
+			if (task.IsFaulted) {
+				Debug.Log (task.Exception);
+				isSearchedFriends = true;
+			} else if (task.IsCompleted) {
 
 				DataSnapshot snapshot1 = task.Result;	//returns DataSnapshot
 				isSearchedFriends = false;

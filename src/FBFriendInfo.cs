@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -61,8 +62,8 @@ public class FBFriendInfo : MonoBehaviour {
 					int hardgame = Settings.GetMaxLevel (6);
 					int advancegame = Settings.GetMaxLevel (8);
 					// Level 1 adds nothing, and each further level adds 1, 5 or 10. Example: easy
-					// 5, hard 3, advance 2 gives 4 + 10 + 10 = 24. A 0 makes its term negative.
-					int TotalPoints = ((easygame - 1) + ((hardgame - 1) * 5) + ((advancegame - 1) * 10));
+					// 5, hard 3, advance 2 gives 4 + 10 + 10 = 24. A 0, no level reached, adds nothing.
+					int TotalPoints = (Math.Max (easygame - 1, 0) + (Math.Max (hardgame - 1, 0) * 5) + (Math.Max (advancegame - 1, 0) * 10));
 
 					DatabaseManager.sharedInstance.WritePlayerLevel (id, TotalPoints);
 
@@ -101,7 +102,7 @@ public class FBFriendInfo : MonoBehaviour {
 					int advancegame1 = Settings.GetMaxLevel (8);
 					// Recomputed after the merge so the shown and saved totals use the merged
 					// levels.
-					int TotalPointss = ((easygame1 - 1) + ((hardgame1 - 1) * 5) + ((advancegame1 - 1) * 10));
+					int TotalPointss = (Math.Max (easygame1 - 1, 0) + (Math.Max (hardgame1 - 1, 0) * 5) + (Math.Max (advancegame1 - 1, 0) * 10));
 					GameObject[] playerlevels = GameObject.FindGameObjectsWithTag ("PlayerLevelText");
 					foreach (var e in playerlevels) {
 						e.GetComponent<Text> ().text = TotalPointss + string.Empty;
@@ -116,8 +117,13 @@ public class FBFriendInfo : MonoBehaviour {
 	}
 
 	IEnumerator WaitForSearch(){
-		while (!DatabaseManager.isSearched) {
+		while (!DatabaseManager.isSearched && !DatabaseManager.isNotSearched) {
 			yield return null;
+		}
+		if (DatabaseManager.isNotSearched) {
+			// The read failed: nothing is saved, and Play is let through.
+			FindObjectOfType<FBHolder> ().ActiveComponent ();
+			yield break;
 		}
 		SaveData ();
 	}

@@ -2,11 +2,13 @@
 // FIREBASE_DATABASE names (no file: an empty database), written back after each write. It
 // contacts no server.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
+using UnityEngine;
 
 namespace Firebase {
 
@@ -18,8 +20,25 @@ namespace Firebase {
 namespace Firebase.Unity.Editor {
 
 	public static class FirebaseEditorExtensions {
-		// The URL is never contacted: FIREBASE_DATABASE points the database at this machine.
+		// Never contacted: FIREBASE_DATABASE names the database.
 		public static void SetEditorDatabaseUrl (this FirebaseApp app, string url){
+		}
+	}
+}
+
+namespace Firebase.Extensions {
+
+	public static class TaskExtension {
+		// Calls the continuation on the main thread once the task has ended.
+		public static void ContinueWithOnMainThread<T> (this Task<T> task, Action<Task<T>> continuation){
+			Frames.Start (WhenDone (task, continuation));
+		}
+
+		static IEnumerator WhenDone<T> (Task<T> task, Action<Task<T>> continuation){
+			while (!task.IsCompleted) {
+				yield return null;
+			}
+			continuation (task);
 		}
 	}
 }

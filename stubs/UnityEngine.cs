@@ -12,7 +12,6 @@ using System.Threading;
 namespace UnityEngine {
 
 	public class GameObject {
-		// Every object of the scene; the database's continuations touch it off the main thread.
 		internal static readonly List<GameObject> scene = new List<GameObject> ();
 		readonly List<MonoBehaviour> components = new List<MonoBehaviour> ();
 		public string name, tag;
@@ -20,7 +19,7 @@ namespace UnityEngine {
 
 		public GameObject (string name){
 			this.name = name;
-			lock (scene) scene.Add (this);
+			scene.Add (this);
 		}
 
 		public static GameObject Find (string name){
@@ -31,8 +30,12 @@ namespace UnityEngine {
 			return Active ().Where (o => o.tag == tag).ToArray ();
 		}
 
+		// Like Unity, throws off the main thread.
 		internal static GameObject[] Active (){
-			lock (scene) return scene.Where (o => o.activeSelf).ToArray ();
+			if (Frames.main != null && Frames.main != Thread.CurrentThread) {
+				throw new InvalidOperationException ("Not the main thread");
+			}
+			return scene.Where (o => o.activeSelf).ToArray ();
 		}
 
 		public void SetActive (bool value){
@@ -40,13 +43,13 @@ namespace UnityEngine {
 		}
 
 		public T GetComponent<T> (){
-			lock (scene) return components.OfType<T> ().FirstOrDefault ();
+			return components.OfType<T> ().FirstOrDefault ();
 		}
 
 		// Like Unity, calls the new component's Awake.
 		public T AddComponent<T> () where T : MonoBehaviour, new (){
 			T component = new T { gameObject = this };
-			lock (scene) components.Add (component);
+			components.Add (component);
 			typeof (T).GetMethod ("Awake", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke (component, null);
 			return component;
 		}
@@ -60,10 +63,10 @@ namespace UnityEngine {
 		}
 
 		public static void Destroy (GameObject gameObject){
-			lock (GameObject.scene) GameObject.scene.Remove (gameObject);
+			GameObject.scene.Remove (gameObject);
 		}
 
-		// No scene is ever unloaded here, so every object already outlives a load.
+		// No scene is ever unloaded here.
 		public static void DontDestroyOnLoad (GameObject gameObject){
 		}
 
@@ -72,27 +75,27 @@ namespace UnityEngine {
 		}
 	}
 
-	// The engine's player loop, which has no public call: each frame steps every running coroutine
-	// once, at about 60 frames a second.
+	// The engine's player loop on the main thread: each frame steps every running coroutine once,
+	// at about 60 frames a second.
 	public static class Frames {
+		internal static Thread main;
 		static readonly List<IEnumerator> running = new List<IEnumerator> ();
 
 		// Like Unity, runs the coroutine at once up to its first yield.
 		internal static void Start (IEnumerator routine){
 			if (routine.MoveNext ()) {
-				lock (running) running.Add (routine);
+				running.Add (routine);
 			}
 		}
 
 		// Runs frames until done () holds, at most the given number of them.
 		public static void Run (Func<bool> done, int most){
+			main = Thread.CurrentThread;
 			for (int frame = 0; frame < most && !done (); frame++) {
 				Thread.Sleep (16);
-				IEnumerator[] routines;
-				lock (running) routines = running.ToArray ();
-				foreach (IEnumerator routine in routines) {
+				foreach (IEnumerator routine in running.ToArray ()) {
 					if (!routine.MoveNext ()) {
-						lock (running) running.Remove (routine);
+						running.Remove (routine);
 					}
 				}
 			}

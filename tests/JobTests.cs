@@ -1,9 +1,9 @@
 // One test a job, then the rules they rest on. The example runs the main menu scene in a process of
-// its own on files written here, so no script's static state leaks from one run into the next;
-// the start and the database writes call DatabaseManager as another script of the game would.
+// its own on files written here, so no static state leaks from one run into the next.
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
@@ -75,17 +75,25 @@ public class JobTests {
 
 	[Fact]
 	public void EmptyDatabaseGetsANewPlayerAtTheFirstLevels (){
-		string dir = Run (null, Eve).dir;
-		Assert.Equal ("""{"fbId":"7","easyLevel":1,"hardLevel":1,"advanceLevel":1,"playerLevel":0}""", Node (dir, "7"));
+		// A mode with no level reached adds no points.
+		string dir = Run (null, Eve, """{"MaxLevel6": 0, "MaxLevel8": 0}""").dir;
+		Assert.Equal ("""{"fbId":"7","easyLevel":1,"hardLevel":0,"advanceLevel":0,"playerLevel":0}""", Node (dir, "7"));
 	}
 
 	[Fact]
 	public void ExistingPlayerKeepsTheHigherLevelOfEachMode (){
-		var (output, dir) = Run ("""{"players": {"7": {"fbId": "7", "easyLevel": 9, "hardLevel": 2, "advanceLevel": 4, "playerLevel": 5}}}""",
+		// After many others, so the scan takes frames.
+		string others = string.Concat (Enumerable.Range (0, 100000).Select (i => $",\"1{i}\":{{\"fbId\":\"1{i}\",\"easyLevel\":1,\"hardLevel\":1,\"advanceLevel\":1,\"playerLevel\":0}}"));
+		var (output, dir) = Run ($$$"""{"players": {"7": {"fbId": "7", "easyLevel": 9, "hardLevel": 2, "advanceLevel": 4, "playerLevel": 5}{{{others}}}}}""",
 			Eve, """{"MaxLevel4": 5, "MaxLevel6": 3, "MaxLevel8": 4}""");
 		Assert.Equal ("""{"fbId":"7","easyLevel":9,"hardLevel":3,"advanceLevel":4,"playerLevel":48}""", Node (dir, "7"));
 		Assert.Equal ("""{"MaxLevel4":9,"MaxLevel6":3,"MaxLevel8":4}""", File.ReadAllText (Path.Combine (dir, "UNITY_PLAYERPREFS")));
 		Assert.Contains ("Level: 48", output);
+	}
+
+	[Fact]
+	public void FailedReadLetsPlayThrough (){
+		Assert.Matches ("Play enabled True(.|\n)*Leaderboard", Run ("not json", Eve).output);
 	}
 
 	[Fact]
