@@ -137,7 +137,7 @@ public class DatabaseManager : MonoBehaviour {
 				foreach (DataSnapshot d in snapshot.Children) {
 					var dictUser = (Dictionary<string, object>)d.Value;
 					Player player = new Player (dictUser);
-					if (FBManager.Instnace.FBId == player.fbId) {
+					if (FBManager.Instance.FBId == player.fbId) {
 						// DatabaseId is set only on a match. SaveData compares it with FBId to
 						// choose between creating a player and merging.
 						DatabaseId = player.fbId;
@@ -178,10 +178,10 @@ public class DatabaseManager : MonoBehaviour {
 						// 12, 7 become 12, 7, 3.
 						list.Sort((s1, s2) =>  s2.frdPlayerLevel.CompareTo(s1.frdPlayerLevel));
 					
-						Debug.Log (FBManager.Instnace.friendList.Count + "////" + list.Count);
+						Debug.Log (FBManager.Instance.friendList.Count + "////" + list.Count);
 						// Rows are shown only when the list holds one more entry than friendList.
 						// With 3 friends that is the 4th match.
-						if (FBManager.Instnace.friendList.Count + 1 == list.Count) {
+						if (FBManager.Instance.friendList.Count + 1 == list.Count) {
 							GameObject.Find ("LoadingText").SetActive (false);
 							foreach (SortFriendList i in list) {
 								FacebookAcheivements.Instance.GetFBFriends ();
@@ -206,7 +206,7 @@ public class DatabaseManager : MonoBehaviour {
 	}
 
 	IEnumerator WaitForFBID(){
-		while (FBManager.Instnace.FBId == null) {
+		while (FBManager.Instance.FBId == null) {
 			yield return null;
 		}
 		GetPlayers ();

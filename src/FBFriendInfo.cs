@@ -24,7 +24,7 @@ public class FBFriendInfo : MonoBehaviour {
 	}
 	//Calls data to write to database
 	public void SaveData(){
-		if (FBManager.Instnace.FBId != null) {
+		if (FBManager.Instance.FBId != null) {
 			DatabaseManager.sharedInstance.Search ();
 
 			// Search only starts the read, so on the first call isSearched is normally still
@@ -32,12 +32,12 @@ public class FBFriendInfo : MonoBehaviour {
 			if (!DatabaseManager.isSearched) {
 				StartCoroutine (WaitForSearch ());
 			} else {
-				DealWithMenus (FBManager.Instnace.IsLoggedIn);
+				DealWithMenus (FBManager.Instance.IsLoggedIn);
 				FindObjectOfType<FBHolder> ().ActiveComponent ();
 				//If facebook is not in the database
-				if (DatabaseManager.DatabaseId != FBManager.Instnace.FBId) {
+				if (DatabaseManager.DatabaseId != FBManager.Instance.FBId) {
 					
-					string id = FBManager.Instnace.FBId;
+					string id = FBManager.Instance.FBId;
 
 					//Create new User
 					Player player = new Player (id);
@@ -78,21 +78,21 @@ public class FBFriendInfo : MonoBehaviour {
 					//Then assign the level of the highest observed from database or in game
 					if (DatabaseManager.easyComplete < Settings.GetMaxLevel (4)) {
 						Settings.SetMaxLevel (4, Settings.GetMaxLevel (4));
-						DatabaseManager.sharedInstance.WriteEasyLevel (FBManager.Instnace.FBId, Settings.GetMaxLevel (4));
+						DatabaseManager.sharedInstance.WriteEasyLevel (FBManager.Instance.FBId, Settings.GetMaxLevel (4));
 					} else {
 						Settings.SetMaxLevel (4, DatabaseManager.easyComplete);
 					}
 
 					if (DatabaseManager.hardComplete < Settings.GetMaxLevel (6)) {
 						Settings.SetMaxLevel (6, Settings.GetMaxLevel (6));
-						DatabaseManager.sharedInstance.WriteHardLevel (FBManager.Instnace.FBId, Settings.GetMaxLevel (6));
+						DatabaseManager.sharedInstance.WriteHardLevel (FBManager.Instance.FBId, Settings.GetMaxLevel (6));
 					} else {
 						Settings.SetMaxLevel (6, DatabaseManager.hardComplete);
 					}
 
 					if (DatabaseManager.advanceComplete < Settings.GetMaxLevel (8)) {
 						Settings.SetMaxLevel (8, Settings.GetMaxLevel (8));
-						DatabaseManager.sharedInstance.WriteAdvanceLevel (FBManager.Instnace.FBId, Settings.GetMaxLevel (8));
+						DatabaseManager.sharedInstance.WriteAdvanceLevel (FBManager.Instance.FBId, Settings.GetMaxLevel (8));
 					} else {
 						Settings.SetMaxLevel (8, DatabaseManager.advanceComplete);
 					}
@@ -107,7 +107,7 @@ public class FBFriendInfo : MonoBehaviour {
 					foreach (var e in playerlevels) {
 						e.GetComponent<Text> ().text = TotalPointss + string.Empty;
 					}
-					DatabaseManager.sharedInstance.WritePlayerLevel (FBManager.Instnace.FBId, TotalPointss);
+					DatabaseManager.sharedInstance.WritePlayerLevel (FBManager.Instance.FBId, TotalPointss);
 
 				}
 			}
@@ -131,22 +131,22 @@ public class FBFriendInfo : MonoBehaviour {
 	//------------SHOW PROFILE NAME AND PICTURE IN ALL SCENES-------------
 	//Determines what to do with facebook button and profile name/picture
 	public void DealWithMenus(bool isLoggedIn){
-		FindObjectOfType<FBHolder> ().Fbbutton (false, "LoggedIn as " + FBManager.Instnace.ProfileName);
+		FindObjectOfType<FBHolder> ().Fbbutton (false, "LoggedIn as " + FBManager.Instance.ProfileName);
 		if (isLoggedIn) {
-			if (FBManager.Instnace.ProfileName != null) {
+			if (FBManager.Instance.ProfileName != null) {
 				GameObject[] playerNames = GameObject.FindGameObjectsWithTag ("FBPlayerName");
 				foreach (var player in playerNames) {
-					player.GetComponent<Text> ().text = FBManager.Instnace.ProfileName;
+					player.GetComponent<Text> ().text = FBManager.Instance.ProfileName;
 				}
 			} else {
 				StartCoroutine (WaitForProfileName ());
 			}
 
-			if (FBManager.Instnace.ProfilePic != null) {
+			if (FBManager.Instance.ProfilePic != null) {
 				GameObject[] playerPictures = GameObject.FindGameObjectsWithTag ("FBPlayerIcon");
 				foreach (var playerPic in playerPictures) {
 					Image t = playerPic.GetComponent<Image> ();
-					t.sprite = FBManager.Instnace.ProfilePic;
+					t.sprite = FBManager.Instance.ProfilePic;
 				}
 			} else {
 				StartCoroutine (WaitForProfilePic ());
@@ -156,23 +156,23 @@ public class FBFriendInfo : MonoBehaviour {
 
 	//Called by SaveData
 	IEnumerator WaitForFBID(){
-		while (FBManager.Instnace.FBId == null) {
+		while (FBManager.Instance.FBId == null) {
 			yield return null;
 		}
 		SaveData ();
 	}
 
 	IEnumerator WaitForProfileName(){
-		while(FBManager.Instnace.ProfileName == null){
+		while(FBManager.Instance.ProfileName == null){
 			yield return null;
 		}
-		DealWithMenus (FBManager.Instnace.IsLoggedIn);
+		DealWithMenus (FBManager.Instance.IsLoggedIn);
 	}
 
 	IEnumerator WaitForProfilePic(){
-		while (FBManager.Instnace.ProfilePic == null) {
+		while (FBManager.Instance.ProfilePic == null) {
 			yield return null;
 		}
-		DealWithMenus (FBManager.Instnace.IsLoggedIn);
+		DealWithMenus (FBManager.Instance.IsLoggedIn);
 	}
 }

@@ -12,7 +12,7 @@ public class FBHolder : MonoBehaviour {
 	public Text FBText;
 
 	void Awake(){
-		FBManager.Instnace.FBInit ();
+		FBManager.Instance.FBInit ();
 	}
 
 	public void FBLogin(){
@@ -32,9 +32,9 @@ public class FBHolder : MonoBehaviour {
 			Fbbutton (true, "Login with Facebook");
 		} else {
 			if (FB.IsLoggedIn) {
-				FBManager.Instnace.IsLoggedIn = true;
+				FBManager.Instance.IsLoggedIn = true;
 
-				FBManager.Instnace.GetProfile ();
+				FBManager.Instance.GetProfile ();
 				// GetProfile may not have filled in the name and picture yet; DealWithMenus waits
 				// for them.
 				FBFriendInfo.Instance.SaveData();

@@ -18,7 +18,7 @@ public class FBManager : MonoBehaviour {
 	public List<object> friendList = new List<object> ();
 
 	//Made on first use
-	public static FBManager Instnace {
+	public static FBManager Instance {
 		get {
 			if (instance == null) {
 				instance = new GameObject ("FBManager").AddComponent<FBManager> ();

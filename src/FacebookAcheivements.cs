@@ -21,8 +21,8 @@ public class FacebookAcheivements : MonoBehaviour {
 	//Looks up the player, then each friend. GetFriends' list takes one lookup at a time, so each
 	//waits for the one before it.
 	IEnumerator SearchFriends(){
-		List<object> people = new List<object> (FBManager.Instnace.friendList);
-		people.Insert (0, new Dictionary<string, object> { { "id", FBManager.Instnace.FBId }, { "name", FBManager.Instnace.ProfileName } });
+		List<object> people = new List<object> (FBManager.Instance.friendList);
+		people.Insert (0, new Dictionary<string, object> { { "id", FBManager.Instance.FBId }, { "name", FBManager.Instance.ProfileName } });
 		foreach (Dictionary<string, object> person in people) {
 			DatabaseManager.isSearchedFriends = false;
 			FB.API ("/" + person ["id"] + "/picture", HttpMethod.GET, result => {
