@@ -27,7 +27,7 @@ Console.WriteLine ($"Level: {level.text}\nName: {name.text}\nIcon: {icon.sprite 
 
 if (FB.IsLoggedIn) {
 	GameObject loadingText = new GameObject ("LoadingText");
-	new GameObject ("Leaderboard").AddComponent<FacebookAcheivements> ();
+	new GameObject ("Leaderboard").AddComponent<FacebookAchievements> ();
 	// The rows follow LoadingText going inactive, in the same lookup.
 	Frames.Run (() => !loadingText.activeSelf && DatabaseManager.isSearchedFriends, 600);
 	Console.WriteLine ($"Leaderboard (loading text shown {loadingText.activeSelf}):");

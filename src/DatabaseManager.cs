@@ -184,10 +184,10 @@ public class DatabaseManager : MonoBehaviour {
 						if (FBManager.Instance.friendList.Count + 1 == list.Count) {
 							GameObject.Find ("LoadingText").SetActive (false);
 							foreach (SortFriendList i in list) {
-								FacebookAcheivements.Instance.GetFBFriends ();
-								FacebookAcheivements.FriendNameText.text = i.frdname;
-								FacebookAcheivements.FriendImage.texture = i.frdPic;
-								FacebookAcheivements.FriendLevelText.text = i.frdPlayerLevel + string.Empty;
+								FacebookAchievements.Instance.GetFBFriends ();
+								FacebookAchievements.FriendNameText.text = i.frdname;
+								FacebookAchievements.FriendImage.texture = i.frdPic;
+								FacebookAchievements.FriendLevelText.text = i.frdPlayerLevel + string.Empty;
 							}
 							// Emptied so a later round of GetFriends calls counts from zero.
 							list.Clear ();

@@ -5,9 +5,9 @@ using UnityEngine.UI;
 using Facebook.Unity;
 
 // The friends' leaderboard screen: the player and the friends, a row each.
-public class FacebookAcheivements : MonoBehaviour {
+public class FacebookAchievements : MonoBehaviour {
 
-	public static FacebookAcheivements Instance;
+	public static FacebookAchievements Instance;
 
 	public static Text FriendNameText;
 	public static RawImage FriendImage;
