@@ -163,15 +163,15 @@ public class DatabaseManager : MonoBehaviour {
 				isSearchedFriends = true;
 			} else if (task.IsCompleted) {
 
-				DataSnapshot snapshot1 = task.Result;	//returns DataSnapshot
+				DataSnapshot snapshot = task.Result;	//returns DataSnapshot
 				isSearchedFriends = false;
-				foreach(DataSnapshot x in snapshot1.Children){
+				foreach(DataSnapshot x in snapshot.Children){
 					var user = (Dictionary<string, object>)x.Value;
-					Player playerr = new Player (user);
-					if (friendId == playerr.fbId) {
+					Player player = new Player (user);
+					if (friendId == player.fbId) {
 						friend.frdname = friendName;
 						friend.frdPic = friendPic;
-						friend.frdPlayerLevel = Convert.ToInt32(playerr.playerLevel);
+						friend.frdPlayerLevel = Convert.ToInt32(player.playerLevel);
 						list.Add (friend);
 					
 						// Sorts by level, highest first, because s2 is compared with s1. Levels 3,

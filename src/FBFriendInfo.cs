@@ -97,17 +97,17 @@ public class FBFriendInfo : MonoBehaviour {
 						Settings.SetMaxLevel (8, DatabaseManager.advanceComplete);
 					}
 
-					int easygame1 = Settings.GetMaxLevel (4);
-					int hardgame1 = Settings.GetMaxLevel (6);
-					int advancegame1 = Settings.GetMaxLevel (8);
+					int easygame = Settings.GetMaxLevel (4);
+					int hardgame = Settings.GetMaxLevel (6);
+					int advancegame = Settings.GetMaxLevel (8);
 					// Recomputed after the merge so the shown and saved totals use the merged
 					// levels.
-					int TotalPointss = (Math.Max (easygame1 - 1, 0) + (Math.Max (hardgame1 - 1, 0) * 5) + (Math.Max (advancegame1 - 1, 0) * 10));
+					int TotalPoints = (Math.Max (easygame - 1, 0) + (Math.Max (hardgame - 1, 0) * 5) + (Math.Max (advancegame - 1, 0) * 10));
 					GameObject[] playerlevels = GameObject.FindGameObjectsWithTag ("PlayerLevelText");
 					foreach (var e in playerlevels) {
-						e.GetComponent<Text> ().text = TotalPointss + string.Empty;
+						e.GetComponent<Text> ().text = TotalPoints + string.Empty;
 					}
-					DatabaseManager.sharedInstance.WritePlayerLevel (FBManager.Instance.FBId, TotalPointss);
+					DatabaseManager.sharedInstance.WritePlayerLevel (FBManager.Instance.FBId, TotalPoints);
 
 				}
 			}
