@@ -171,7 +171,7 @@ public class DatabaseManager : MonoBehaviour {
 					if (friendId == player.fbId) {
 						friend.frdname = friendName;
 						friend.frdPic = friendPic;
-						friend.frdPlayerLevel = Convert.ToInt32(player.playerLevel);
+						friend.frdPlayerLevel = player.playerLevel;
 						list.Add (friend);
 					
 						// Sorts by level, highest first, because s2 is compared with s1. Levels 3,
