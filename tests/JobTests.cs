@@ -1,5 +1,5 @@
-// One test a job, then the rules they rest on. The example runs the main menu scene in a process of
-// its own on files written here, so no static state leaks from one run into the next.
+// The example runs the main menu scene in a process of its own on files written here, so no static
+// state leaks from one run into the next.
 using System;
 using System.Diagnostics;
 using System.IO;
